@@ -218,6 +218,27 @@ namespace MediaTagModel
             this.TagId = Guid.NewGuid();
         }
 
+        /// <summary>
+        /// Implements deserialization of <see cref="ISerializable"/> interface.
+        /// Special constructor for use during deserialization.
+        /// </summary>
+        /// <param name="info">Serialization information</param>
+        /// <param name="context">Streaming context</param>
+        public MediaTag(SerializationInfo info, StreamingContext context)
+            : this()
+        {
+            // Reads back every key that GetObjectData writes; the time points come as strings.
+            this.TagId = (Guid)info.GetValue(TagIdKey, typeof(Guid));
+            this.MediaPath = (string)info.GetValue(MediaPathKey, typeof(string));
+            this.StartTagSerialized = (string)info.GetValue(StartTagKey, typeof(string));
+            this.EndTagSerialized = (string)info.GetValue(EndTagKey, typeof(string));
+            this.PrimarySubject = (string)info.GetValue(PrimarySubjectKey, typeof(string));
+            this.SecondarySubject = (string)info.GetValue(SecondarySubjectKey, typeof(string));
+            this.Details = (string)info.GetValue(DetailsKey, typeof(string));
+            this.MediaCreationDate = (DateTime?)info.GetValue(MediaCreationDateKey, typeof(DateTime?));
+            this.RelatedMediaTags = (ObservableCollection<MediaTag>)info.GetValue(RelatedMediaTagsKey, typeof(ObservableCollection<MediaTag>));
+        }
+
 
 
         /// <summary>
