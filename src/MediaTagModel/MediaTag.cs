@@ -90,13 +90,13 @@ namespace MediaTagModel
         ///     Dependency property of type <see cref="TimeSpan"/> to represent start tag.
         /// </summary>
         public static readonly DependencyProperty StartTagProperty = DependencyProperty.Register("StartTag",
-                typeof(TimeSpan), typeof(MediaTag), new UIPropertyMetadata(null));
+                typeof(TimeSpan), typeof(MediaTag), new UIPropertyMetadata());
 
         /// <summary>
         ///     Dependency property of type <see cref="TimeSpan"/> to represent end tag.
         /// </summary>
         public static readonly DependencyProperty EndTagProperty = DependencyProperty.Register("EndTagSubject",
-                typeof(TimeSpan), typeof(MediaTag), new UIPropertyMetadata(null));
+                typeof(TimeSpan), typeof(MediaTag), new UIPropertyMetadata());
 
         /// <summary>
         ///     Dependency property of type <see cref="string"/> to represent media path.
@@ -114,7 +114,7 @@ namespace MediaTagModel
         ///     Dependency property of type <see cref="Guid"/> to represent Id.
         /// </summary>
         public static readonly DependencyProperty TagIdProperty = DependencyProperty.Register("TagId",
-                typeof(Guid), typeof(MediaTag), new UIPropertyMetadata(null));
+                typeof(Guid), typeof(MediaTag), new UIPropertyMetadata());
 
         /// <summary>
         ///     Dependency property of type <see cref="DateTime"/> to represent media creation date.
