@@ -366,7 +366,24 @@ namespace WpfApplication1
 			// gives the folder path.
 			MediaItemRepository repo = argArray[0] as MediaItemRepository;
 			string exportFolder = argArray[1].ToString();
-			
+			Directory.CreateDirectory(exportFolder);
+			foreach (MediaTag tag in repo.MediaTags)
+			{
+				// Utils.GetFileExtension throws on an empty path, so a tag with no media is skipped.
+				if (String.IsNullOrEmpty(tag.MediaPath))
+					continue;
+				// The cut is named by the tag's id and keeps its media's extension; ffmpeg reads the
+				// TimeSpan text, such as 00:01:30, as a time point.
+				string outputPath = System.IO.Path.Combine(exportFolder, tag.TagId.ToString() + Utils.GetFileExtension(tag.MediaPath));
+				ProcessStartInfo ffmpegInfo = new ProcessStartInfo("ffmpeg", String.Format("-y -i \"{0}\" -ss {1} -to {2} \"{3}\"", tag.MediaPath, tag.StartTag, tag.EndTag, outputPath));
+				ffmpegInfo.UseShellExecute = false;
+				ffmpegInfo.CreateNoWindow = true;
+				// Each cut ends before the next one starts.
+				using (Process ffmpeg = Process.Start(ffmpegInfo))
+				{
+					ffmpeg.WaitForExit();
+				}
+			}
 		}
 
 	}
