@@ -95,7 +95,7 @@ namespace MediaTagModel
         /// <summary>
         ///     Dependency property of type <see cref="TimeSpan"/> to represent end tag.
         /// </summary>
-        public static readonly DependencyProperty EndTagProperty = DependencyProperty.Register("EndTagSubject",
+        public static readonly DependencyProperty EndTagProperty = DependencyProperty.Register("EndTag",
                 typeof(TimeSpan), typeof(MediaTag), new UIPropertyMetadata());
 
         /// <summary>

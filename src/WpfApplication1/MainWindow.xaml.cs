@@ -133,15 +133,16 @@ namespace WpfApplication1
             if (!File.Exists(tagsPath))
                 return tempRepo;
             XmlSerializer xmlser = new XmlSerializer(typeof(MediaItemRepository));
-            FileStream fs = new FileStream(tagsPath, FileMode.Open);
-            XmlReaderSettings readerSettings = new XmlReaderSettings();
-            // A DTD in the file makes the reader throw an XmlException instead of processing it,
-            // and with no resolver nothing outside the file is fetched.
-            readerSettings.DtdProcessing = DtdProcessing.Prohibit;
-            readerSettings.XmlResolver = null;
-            XmlReader reader = XmlReader.Create(fs, readerSettings);
-            tempRepo = (MediaItemRepository)xmlser.Deserialize(reader);
-            fs.Close();
+            using (FileStream fs = new FileStream(tagsPath, FileMode.Open))
+            {
+                XmlReaderSettings readerSettings = new XmlReaderSettings();
+                // A DTD in the file makes the reader throw an XmlException instead of processing it,
+                // and with no resolver nothing outside the file is fetched.
+                readerSettings.DtdProcessing = DtdProcessing.Prohibit;
+                readerSettings.XmlResolver = null;
+                XmlReader reader = XmlReader.Create(fs, readerSettings);
+                tempRepo = (MediaItemRepository)xmlser.Deserialize(reader);
+            }
             return tempRepo;
         }
 		#region ================= Events Handling  ===================
@@ -175,9 +176,10 @@ namespace WpfApplication1
 
 		private void btnPlayItem_Click(object sender, RoutedEventArgs e)
 		{
-			// The row's tag arrives as the button's DataContext; any other context skips playback.
+			// The row's tag arrives as the button's DataContext; any other context, or a tag with
+			// no media chosen yet, skips playback.
 			MediaTag phrase = ((sender as Button).DataContext as MediaTag);
-			if (phrase is MediaTag)
+			if (phrase is MediaTag && !String.IsNullOrEmpty(phrase.MediaPath))
 			{
 				// Stop the previous segment and its timer first, so an old tick cannot pause the
 				// new segment.

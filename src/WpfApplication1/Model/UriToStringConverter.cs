@@ -1,6 +1,6 @@
 /*
  * Converts between a Uri and its path text for data binding: Convert returns the Uri's
- * AbsolutePath, and ConvertBack builds a new Uri from the string.
+ * LocalPath, and ConvertBack builds a new Uri from the string.
  */
 using System;
 using System.Windows.Data;
@@ -14,7 +14,7 @@ namespace WpfApplication1.Model
          object parameter, System.Globalization.CultureInfo culture)
         {
             Uri uri = (Uri)value;
-            return uri.AbsolutePath; ;
+            return uri.LocalPath; ;
         }
         public object ConvertBack(object value, Type targetType,
           object parameter, System.Globalization.CultureInfo culture)
