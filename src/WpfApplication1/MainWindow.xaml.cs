@@ -73,8 +73,8 @@ namespace WpfApplication1
 			InitializeComponent();
 
 			// The tags file lives beside the executable, not in the working directory.
-			FileInfo a = new FileInfo(Assembly.GetExecutingAssembly().Location);
-			installationDirectory = a.Directory.FullName;
+			FileInfo executableFile = new FileInfo(Assembly.GetExecutingAssembly().Location);
+			installationDirectory = executableFile.Directory.FullName;
 
 			// This must come after the directory lookup and before the search call below, which
 			// binds repository.MediaTags to the grid.
@@ -178,22 +178,22 @@ namespace WpfApplication1
 		{
 			// The row's tag arrives as the button's DataContext; any other context, or a tag with
 			// no media chosen yet, skips playback.
-			MediaTag phrase = ((sender as Button).DataContext as MediaTag);
-			if (phrase is MediaTag && !String.IsNullOrEmpty(phrase.MediaPath))
+			MediaTag tag = ((sender as Button).DataContext as MediaTag);
+			if (tag is MediaTag && !String.IsNullOrEmpty(tag.MediaPath))
 			{
 				// Stop the previous segment and its timer first, so an old tick cannot pause the
 				// new segment.
 				mediaPlayer.Stop();
 				durationTimer.Stop();
 
-				this.startTag = phrase.StartTag;
-				this.endTag = phrase.EndTag;
+				this.startTag = tag.StartTag;
+				this.endTag = tag.EndTag;
 				// GetFullPath resolves a relative MediaPath against the current working directory.
-				mediaPlayer.mediaPlayerMain.Source = new Uri(System.IO.Path.GetFullPath(phrase.MediaPath));
+				mediaPlayer.mediaPlayerMain.Source = new Uri(System.IO.Path.GetFullPath(tag.MediaPath));
 
 				// This is the start minus the lead-in, clamped at zero. A start of 00:00:05 gives
 				// 00:00:03, while 00:00:01 would give -00:00:01 and becomes 00:00:00.
-				TimeSpan tempStartTag = phrase.StartTag.Subtract(new TimeSpan(0, 0, StartMarginSeconds)) < TimeSpan.Zero ? TimeSpan.Zero : phrase.StartTag.Subtract(new TimeSpan(0, 0, StartMarginSeconds));
+				TimeSpan tempStartTag = tag.StartTag.Subtract(new TimeSpan(0, 0, StartMarginSeconds)) < TimeSpan.Zero ? TimeSpan.Zero : tag.StartTag.Subtract(new TimeSpan(0, 0, StartMarginSeconds));
 				mediaPlayer.mediaPlayerMain.Play();
 				// Position is set after Play, so playback jumps to the lead-in point.
 				mediaPlayer.mediaPlayerMain.Position = tempStartTag;
@@ -201,7 +201,7 @@ namespace WpfApplication1
 				// The timer length runs from the lead-in point to the end: an end of 00:00:10 with
 				// a lead-in point of 00:00:03 gives 7 seconds. It counts wall-clock time, not
 				// media position.
-				TimeSpan diff = phrase.EndTag.Subtract(tempStartTag);
+				TimeSpan diff = tag.EndTag.Subtract(tempStartTag);
 				// An end at or before the lead-in point leaves the timer off, so the segment plays
 				// on.
 				if (diff > TimeSpan.Zero)
@@ -304,7 +304,7 @@ namespace WpfApplication1
 			itemsGrid.ItemsSource = view;
 		}
 
-		private Boolean SearchFilter(object sender)
+		private Boolean SearchFilter(object item)
 		{
 			// Guards against calls made before the text box field is assigned; in that case every
 			// tag is shown.
@@ -313,7 +313,7 @@ namespace WpfApplication1
 
 			String searchString = searchTextBox.Text;
 
-			MediaTag mediaTag = (MediaTag)sender;
+			MediaTag mediaTag = (MediaTag)item;
 			// Empty text shows every tag. Otherwise a tag passes if any checked field contains the
 			// text, ignoring case, so "Intro" matches a primary subject of "intro scene". With all
 			// boxes unchecked, no tag passes.
