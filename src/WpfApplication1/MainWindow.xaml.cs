@@ -225,7 +225,6 @@ namespace WpfApplication1
 		/// </summary>
 		private void DurationTimerElapsed(object sender, EventArgs e)
 		{
-			DispatcherTimer durationTimer = sender as System.Windows.Threading.DispatcherTimer;
 			mediaPlayer.mediaPlayerMain.Dispatcher.BeginInvoke(new ThreadStart(Pause));
 		}
 
@@ -287,10 +286,9 @@ namespace WpfApplication1
 				if (result == true)
 				{
 					string filePath = dlg.FileName;
-					MediaTag mediaTag = ((sender as Button).DataContext as MediaTag);
 					// LocalPath turns the dialog's file name back into a plain path, the form that
 					// GetFullPath reads in btnPlayItem_Click.
-					mediaTag.MediaPath = (new Uri(filePath)).LocalPath;
+					tag.MediaPath = (new Uri(filePath)).LocalPath;
 				}
 			}
 		}

@@ -14,7 +14,7 @@ namespace WpfApplication1.Model
          object parameter, System.Globalization.CultureInfo culture)
         {
             Uri uri = (Uri)value;
-            return uri.LocalPath; ;
+            return uri.LocalPath;
         }
         public object ConvertBack(object value, Type targetType,
           object parameter, System.Globalization.CultureInfo culture)
